@@ -5,13 +5,13 @@ using System.Xml.Serialization;
 
 namespace PriteRio
 {
-    public class Extention
+    public static class Extention
     {
         /// <summary>
         /// Formats a compact 14-digit timestamp as yyyy-MM-dd HH:mm:ss. Null, empty or any other
         /// length gives "".
         /// </summary>
-        public static string ToDate(string str)
+        public static string ToDate(this string str)
         {
             if (string.IsNullOrEmpty(str) || str.Length!=14)
             {

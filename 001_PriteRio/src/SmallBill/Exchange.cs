@@ -3,9 +3,8 @@ using BrisaTecUtil;
 using BrisaTecUtil.Print;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
-using FastReport.Barcode;
-using FastReport.Utils;
 
 
 namespace PriteRio.SmallBill
@@ -128,6 +127,33 @@ namespace PriteRio.SmallBill
 
 
     }
+    /// <summary>
+    /// Points-redemption receipt. Point is the card's points after the redemption.
+    /// </summary>
+    public class ExchangeInfo
+    {
+        public string BillCode { get; set; }
+        public string CreateTime { get; set; }
+        public string ShopTitle { get; set; }
+        public string PrintTitle { get; set; }
+        public string CardID { get; set; }
+        public string CardName { get; set; }
+        public string Money { get; set; }
+        public decimal Point { get; set; }
+        public string Contact { get; set; }
+        public string Footer { get; set; }
+        public List<ExchangeRows> rows { get; set; }
+    }
+
+    /// <summary>
+    /// A redeemed item: ExcNum items at ExcPoint points each.
+    /// </summary>
+    public class ExchangeRows : rows
+    {
+        public int ExcNum { get; set; }
+        public decimal ExcPoint { get; set; }
+    }
+
     /// <summary>
     /// Row shape registered as "v". Template expressions bind to these property names, so renaming
     /// one breaks the templates that use it.

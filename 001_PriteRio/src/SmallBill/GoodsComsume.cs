@@ -5,8 +5,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using FastReport.Barcode;
-using FastReport.Utils;
 
 namespace PriteRio.SmallBill
 {

@@ -4,8 +4,6 @@ using BrisaTecUtil.Print;
 using Newtonsoft.Json;
 using System;
 using System.Windows.Forms;
-using FastReport.Barcode;
-using FastReport.Utils;
 
 namespace PriteRio.SmallBill
 {
