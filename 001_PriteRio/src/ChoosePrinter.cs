@@ -14,8 +14,8 @@ namespace PriteRio
         /// The printer settings files are read from the application folder, not the working
         /// directory.
         /// </summary>
-        private static readonly string PrintA4Path = AppDomain.CurrentDomain.BaseDirectory + "PrinterA4.xml";
-        private static readonly string PrintXpPath = AppDomain.CurrentDomain.BaseDirectory + "PrinterXP.xml";
+        private static readonly string PrintA4Path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrinterA4.xml");
+        private static readonly string PrintXpPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrinterXP.xml");
 
         public static string GetDefaultPrinter()
         {
