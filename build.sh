@@ -9,7 +9,7 @@ if ! dpkg -s $packages >/dev/null 2>&1; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y $packages
 fi
 pgrep -x cupsd >/dev/null || cupsd
-until lpstat -r | grep -q "scheduler is running"; do sleep 0.5; done
+for _ in $(seq 60); do lpstat -r | grep -q "scheduler is running" && break; sleep 0.5; done
 lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd -E
 lpadmin -d PDF
 dotnet build BrisaTec.slnx -c Release
