@@ -8,7 +8,7 @@ if ! dpkg -s $packages >/dev/null 2>&1; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y $packages
 fi
-pgrep -x cupsd >/dev/null || cupsd
+lpstat -r | grep -q "scheduler is running" || cupsd
 for _ in $(seq 60); do lpstat -r | grep -q "scheduler is running" && break; sleep 0.5; done
 lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd -E
 lpadmin -d PDF
