@@ -49,10 +49,14 @@ namespace CassiniDev
             }) { IsBackground = true }.Start();
         }
 
+        /// <summary>
+        /// Answers one request; a client that goes away early only ends its own request.
+        /// </summary>
         private void Serve(TcpClient client)
         {
             using (client)
             using (var stream = client.GetStream())
+            try
             {
                 var reader = new StreamReader(stream);
                 var request = (reader.ReadLine() ?? "").Split(' ');
@@ -88,6 +92,9 @@ namespace CassiniDev
                 var head = Encoding.ASCII.GetBytes("HTTP/1.0 " + status + "\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
                 stream.Write(head, 0, head.Length);
                 stream.Write(body, 0, body.Length);
+            }
+            catch (IOException)
+            {
             }
         }
     }
