@@ -50,16 +50,14 @@ namespace Tests
         }
 
         [Fact]
-        public void ASecondStartOnTheSamePortWritesTheFailureToTheLog()
+        public void ASecondStartOnTheSamePortFailsAndWritesTheFailureToTheLog()
         {
             Start("first");
             Get("127.0.0.1");
             Start("second");
+            Assert.True(_services[1].WaitForExit(20000));
+            Assert.NotEqual(0, _services[1].ExitCode);
             var log = Path.Combine(_folder, @"C:\log.txt");
-            for (var watch = Stopwatch.StartNew(); !File.Exists(log) && watch.Elapsed.TotalSeconds < 20; Thread.Sleep(200))
-            {
-            }
-            Thread.Sleep(200);
             Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d .+", File.ReadAllText(log));
         }
 
@@ -90,7 +88,10 @@ namespace Tests
         {
             foreach (var service in _services)
             {
-                service.Kill();
+                if (!service.HasExited)
+                {
+                    service.Kill();
+                }
                 service.WaitForExit();
             }
             File.WriteAllText("/etc/hosts", _hosts);

@@ -49,6 +49,7 @@ namespace CassiniDev
                 {
                     streamWriter.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") + exception.Message);
                 }
+                throw;
             }
         }
 
