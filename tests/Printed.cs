@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace Tests
 {
@@ -40,6 +41,42 @@ namespace Tests
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Runs print, closing each message box it shows, and returns how many it showed.
+        /// </summary>
+        public static int ClosingBoxes(Action print)
+        {
+            var boxes = 0;
+            Form last = null;
+            using (var stop = new ManualResetEvent(false))
+            {
+                var closer = new Thread(() =>
+                {
+                    while (!stop.WaitOne(100))
+                    {
+                        var box = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+                        if (box != null && box != last)
+                        {
+                            box.Invoke(new Action(box.Close));
+                            last = box;
+                            boxes++;
+                        }
+                    }
+                }) { IsBackground = true };
+                closer.Start();
+                try
+                {
+                    print();
+                }
+                finally
+                {
+                    stop.Set();
+                    closer.Join();
+                }
+            }
+            return boxes;
         }
 
         /// <summary>

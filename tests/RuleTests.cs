@@ -1,9 +1,9 @@
 using System;
 using System.IO;
-using System.Threading;
-using System.Windows.Forms;
+using BrisaTecUtil;
 using Newtonsoft.Json.Linq;
 using PriteRio;
+using PriteRio.BigBill;
 using PriteRio.SmallBill;
 using Xunit;
 
@@ -11,7 +11,7 @@ namespace Tests
 {
     /// <summary>
     /// The rules the bills rest on: which list and payment label a purchase prints, what a bad bill
-    /// does, and which printer is chosen.
+    /// does, what a bill without contact or footer does, and which printer gets a bill.
     /// </summary>
     public class RuleTests
     {
@@ -40,42 +40,53 @@ namespace Tests
         public void GoodsConsumeShowsAMessageAndPrintsNothingForABadBill(string json)
         {
             var boxes = 0;
-            var text = Printed.Text(() =>
-            {
-                var closer = new Thread(() =>
-                {
-                    while (Application.OpenForms.Count == 0)
-                    {
-                        Thread.Sleep(100);
-                    }
-                    var box = Application.OpenForms[0];
-                    box.Invoke(new Action(box.Close));
-                    boxes++;
-                }) { IsBackground = true };
-                closer.Start();
-                new GoodsConsume().DoIt(json);
-                closer.Join(10000);
-            }, 5);
+            var text = Printed.Text(() => boxes = Printed.ClosingBoxes(() => new GoodsConsume().DoIt(json)), 5);
             Assert.Equal(1, boxes);
             Assert.Null(text);
         }
 
+        [Theory]
+        [InlineData("QuickConsume")]
+        [InlineData("RechargeCount")]
+        [InlineData("RechargeMoney")]
+        [InlineData("Exchange")]
+        public void ABillWithoutContactOrFooterStillPrints(string name)
+        {
+            var bill = JObject.Parse(Printed.Bill(name));
+            bill.Remove("Contact");
+            bill.Remove("Footer");
+            var doIt = (IDoIt)Activator.CreateInstance(typeof(ChoosePrinter).Assembly.GetType("PriteRio.SmallBill." + name, true));
+            var text = Printed.Text(() => Printed.ClosingBoxes(() => doIt.DoIt(bill.ToString())));
+            Assert.NotNull(text);
+            Assert.DoesNotContain("电话", text);
+        }
+
         [Fact]
-        public void AnInstalledReceiptPrinterNamedInPrinterXpWinsElseTheDefault()
+        public void AnInstalledPrinterNamedInTheSettingsGetsItsBillsElseTheDefault()
         {
             var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrinterXP.xml");
+            var a4Path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrinterA4.xml");
+            // A paused queue keeps its jobs, so lpstat lists each bill that reached it.
             Assert.NotNull(Printed.Run("lpadmin", "-p Receipt -v cups-pdf:/ -E"));
+            Printed.Run("cupsdisable", "Receipt");
+            Func<int> jobs = () => Printed.Run("lpstat", "-o Receipt").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length;
             try
             {
                 File.WriteAllText(path, "<PrinterXiaoPiao><PName>Receipt</PName></PrinterXiaoPiao>");
                 Assert.Equal("Receipt", ChoosePrinter.GetPrinterName("SmallBill"));
                 Assert.Equal("PDF", ChoosePrinter.GetPrinterName("BigBill"));
+                new QuickConsume().DoIt(Printed.Bill("QuickConsume"));
+                Assert.Equal(1, jobs());
                 File.WriteAllText(path, "<PrinterXiaoPiao><PName>receipt</PName></PrinterXiaoPiao>");
                 Assert.Equal("PDF", ChoosePrinter.GetPrinterName("SmallBill"));
+                File.WriteAllText(a4Path, "<PrinterA4><PName>Receipt</PName></PrinterA4>");
+                new StockIn().DoIt(Printed.Bill("StockIn"));
+                Assert.Equal(2, jobs());
             }
             finally
             {
                 File.Delete(path);
+                File.Delete(a4Path);
                 Printed.Run("lpadmin", "-x Receipt");
             }
         }

@@ -33,12 +33,12 @@ namespace PriteRio
             return false;
         }
         /// <summary>
-        /// Receipts always use the "SmallBill" setting. Since GetPrinterName falls back to the
-        /// default printer, false occurs only when that name is null too.
+        /// Receipts use the "SmallBill" setting, the A4 report "BigBill". Since GetPrinterName falls
+        /// back to the default printer, false occurs only when that name is null too.
         /// </summary>
-        public static bool CheckPrinterInstall()
+        public static bool CheckPrinterInstall(string pt = "SmallBill")
         {
-            var name = GetPrinterName("SmallBill");
+            var name = GetPrinterName(pt);
             if (name != null)
             {
                 return true;

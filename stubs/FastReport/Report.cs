@@ -2,7 +2,7 @@
 // renderer: Load reads a .frx template (pages, their bands in order, the TextObjects in them, placed
 // by Left and Top within a band of the given Height, in hundredths of an inch), Prepare repeats a
 // DataBand once per row of its enabled data source with [source.Member] replaced by the row's
-// values, and Print prints the prepared texts on the default printer.
+// values, and Print prints the prepared texts on PrintSettings.Printer, else the default printer.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -66,6 +66,7 @@ namespace FastReport
     public class PrintSettings
     {
         public bool ShowDialog { get; set; } = true;
+        public string Printer { get; set; }
     }
 
     public class Report : Base
@@ -156,13 +157,18 @@ namespace FastReport
         }
 
         /// <summary>
-        /// Prints the prepared report on the default printer, as many pages as its height takes.
+        /// Prints the prepared report on PrintSettings.Printer, else the default printer, as many
+        /// pages as its height takes.
         /// </summary>
         public void Print()
         {
             using (var document = new PrintDocument())
             using (var font = new Font(FontFamily.GenericSansSerif, 9))
             {
+                if (!string.IsNullOrEmpty(PrintSettings.Printer))
+                {
+                    document.PrinterSettings.PrinterName = PrintSettings.Printer;
+                }
                 float pageTop = 0;
                 // Mono's print graphics draw in points where .NET's draw in hundredths of an inch.
                 var scale = Type.GetType("Mono.Runtime") != null ? 0.72f : 1f;

@@ -36,7 +36,7 @@ namespace PriteRio.BigBill
         }
         private void ToPrint(StockInInfo stockin)
         {
-            if (!ChoosePrinter.CheckPrinterInstall())
+            if (!ChoosePrinter.CheckPrinterInstall("BigBill"))
             {
                 return;
             }
@@ -53,6 +53,7 @@ namespace PriteRio.BigBill
             data.DataSource = report.GetDataSource("sti");
 
             report.PrintSettings.ShowDialog = false;
+            report.PrintSettings.Printer = ChoosePrinter.GetPrinterName("BigBill");
             report.Prepare();
             report.Print();
         }

@@ -97,10 +97,10 @@ namespace PriteRio.SmallBill
                 tx.Text = total.ToString();
             }
             tx = (TextObject)report.Pages[0].ChildObjects[2].FindObject("txtContact");
-            if (tx != null)
+            if (tx != null && stockin.Contact != null)
             {
                 // Only a '|' after the first character triggers the split, and then every '|'
-                // becomes a line break. A null Contact throws here.
+                // becomes a line break. A null Contact leaves the template text.
                 if (stockin.Contact.IndexOf("|") > 0)
                 {
                     tx.Text = stockin.Contact.Replace('|', '\n');
@@ -118,6 +118,7 @@ namespace PriteRio.SmallBill
             // Without this, FastReport would show a print dialog instead of printing straight
             // away.
             report.PrintSettings.ShowDialog = false;
+            report.PrintSettings.Printer = ChoosePrinter.GetPrinterName("SmallBill");
 
             report.Prepare();
             report.Print();

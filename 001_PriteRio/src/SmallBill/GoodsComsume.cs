@@ -398,6 +398,7 @@ namespace PriteRio.SmallBill
             }
 
             report.PrintSettings.ShowDialog = false;
+            report.PrintSettings.Printer = ChoosePrinter.GetPrinterName("SmallBill");
             report.Prepare();
             // A print failure is reported in a message box with the exception text, after Prepare
             // has already run.

@@ -140,9 +140,9 @@ namespace PriteRio.SmallBill
                 tx.Text = stockin.PrintTitle;
             }
             tx = (TextObject)report.Pages[0].ChildObjects[0].FindObject("Contact");
-            if (tx != null)
+            if (tx != null && stockin.Contact != null)
             {
-                // A null Contact throws here, and DoIt reports it as a message.
+                // A null Contact leaves the template's own contact text.
                 if (stockin.Contact.IndexOf("|") > 0)
                 {
                     tx.Text = stockin.Contact.Replace('|', '\n');
@@ -153,11 +153,10 @@ namespace PriteRio.SmallBill
                 }
             }
             tx = (TextObject)report.Pages[0].ChildObjects[0].FindObject("Footer");
-            if (tx != null)
+            if (tx != null && stockin.Footer != null)
             {
 
-                // Unlike GoodsConsume, Footer is not null-checked, so a missing footer throws and
-                // the receipt is not printed.
+                // As in GoodsConsume, a null Footer leaves the template's own footer text.
                 if (stockin.Footer.IndexOf("|") > 0)
                 {
                     tx.Text = stockin.Footer.Replace('|', '\n');
@@ -169,6 +168,7 @@ namespace PriteRio.SmallBill
 
             }
             report.PrintSettings.ShowDialog = false;
+            report.PrintSettings.Printer = ChoosePrinter.GetPrinterName("SmallBill");
             report.Prepare();
             // Print errors show a fixed hint about the print service or printer instead of the
             // exception text.
@@ -178,7 +178,7 @@ namespace PriteRio.SmallBill
             }
             catch (Exception)
             {
-                MessageBox.Show("打印错误", "打印服务没有启动或者没有安装打印机或者没有默认打印机 ");
+                MessageBox.Show("打印服务没有启动或者没有安装打印机或者没有默认打印机 ", "打印错误");
             }
         }
     }

@@ -88,9 +88,9 @@ namespace PriteRio.SmallBill
             tx = (TextObject)report.Pages[0].ChildObjects[0].FindObject("PrintTitle");
             tx.Text = stockin.PrintTitle;
             tx = (TextObject)report.Pages[0].ChildObjects[0].FindObject("Contact");
-            // Contact and Footer must be non-null. A '|' after the first character splits the text
+            // A null Contact or Footer prints blank. A '|' after the first character splits the text
             // into lines.
-            if (stockin.Contact.IndexOf("|") > 0)
+            if (stockin.Contact != null && stockin.Contact.IndexOf("|") > 0)
             {
                 tx.Text = stockin.Contact.Replace('|', '\n');
             }
@@ -100,7 +100,7 @@ namespace PriteRio.SmallBill
             }
             tx = (TextObject)report.Pages[0].ChildObjects[0].FindObject("Footer");
 
-            if (stockin.Footer.IndexOf("|") > 0)
+            if (stockin.Footer != null && stockin.Footer.IndexOf("|") > 0)
             {
                 tx.Text = stockin.Footer.Replace('|', '\n');
             }
@@ -109,6 +109,7 @@ namespace PriteRio.SmallBill
                 tx.Text = stockin.Footer;
             }
             report.PrintSettings.ShowDialog = false;
+            report.PrintSettings.Printer = ChoosePrinter.GetPrinterName("SmallBill");
             report.Prepare();
             report.Print();
         }

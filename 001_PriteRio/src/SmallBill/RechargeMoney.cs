@@ -126,10 +126,10 @@ namespace PriteRio.SmallBill
             }
 
             txt = (FastReport.TextObject)report.Pages[0].ChildObjects[0].FindObject("Contact");
-            if (txt != null)
+            if (txt != null && stockin.Contact != null)
             {
                 // IndexOf greater than zero means a "|" at position 0 is not split; "Tel|Addr"
-                // prints as two lines. A null Contact throws here.
+                // prints as two lines. A null Contact leaves the template text.
                 if (stockin.Contact.IndexOf("|") > 0)
                 {
                     txt.Text = stockin.Contact.Replace('|', '\n');
@@ -140,10 +140,9 @@ namespace PriteRio.SmallBill
                 }
             }
             txt = (FastReport.TextObject)report.Pages[0].ChildObjects[0].FindObject("Footer");
-            if (txt != null)
+            if (txt != null && stockin.Footer != null)
             {
-                // Footer needs the same "|" handling and must not be null, because nothing guards
-                // it in this method.
+                // Footer gets the same "|" handling, and a null Footer leaves the template text.
                 if (stockin.Footer.IndexOf("|") > 0)
                 {
                     txt.Text = stockin.Footer.Replace('|', '\n');
@@ -156,6 +155,7 @@ namespace PriteRio.SmallBill
             // The dialog is turned off so Print goes straight to the printer; Prepare has to run
             // before Print.
             report.PrintSettings.ShowDialog = false;
+            report.PrintSettings.Printer = ChoosePrinter.GetPrinterName("SmallBill");
             report.Prepare();
             report.Print();
         }

@@ -169,6 +169,7 @@ namespace PriteRio.SmallBill
                 }
             }
             report.PrintSettings.ShowDialog = false;
+            report.PrintSettings.Printer = ChoosePrinter.GetPrinterName("SmallBill");
             report.Prepare();
 
             // A printing error is shown to the user instead of being thrown to the caller.
