@@ -20,7 +20,7 @@ namespace CassiniDev
             InitializeComponent();
         }
 
-        protected override void OnStart(string[] args1)
+        protected override void OnStart(string[] args)
         {
             // The form only supplies the saved settings here; on a first start this.server is
             // still null, since it is assigned only below.

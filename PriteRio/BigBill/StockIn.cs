@@ -13,9 +13,9 @@ namespace PriteRio.BigBill
         /// <summary>
         /// Registered as "sti"; the template's Data1 band must bind to that name.
         /// </summary>
-        public List<rowsw> rowss { set; get; }
+        public List<StockInRows> rowss { set; get; }
     }
-    public class rowsw
+    public class StockInRows
     {
         public int Id;
         public string GoodsID;
