@@ -30,9 +30,7 @@ namespace PriteRio.BigBill
     {
         public void DoIt(string json)
         {
-            StockInInfo temp = JsonConvert.DeserializeObject<StockInInfo>(json);
-
-            ToPrint(temp);
+            ToPrint(JsonConvert.DeserializeObject<StockInInfo>(json));
         }
         private void ToPrint(StockInInfo stockin)
         {

@@ -17,8 +17,7 @@ namespace PriteRio.SmallBill
     {
         public void DoIt(string json)
         {
-            var exchangeInfo = JsonConvert.DeserializeObject<ExchangeInfo>(json);
-            ToPrint(exchangeInfo);
+            ToPrint(JsonConvert.DeserializeObject<ExchangeInfo>(json));
         }
 
         /// <summary>

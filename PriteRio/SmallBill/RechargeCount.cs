@@ -42,8 +42,7 @@ namespace PriteRio.SmallBill
     {
         public void DoIt(string json)
         {
-            var stockInInfo = JsonConvert.DeserializeObject<RechargeCountInfo>(json);
-            ToPrint(stockInInfo);
+            ToPrint(JsonConvert.DeserializeObject<RechargeCountInfo>(json));
         }
 
         /// <summary>

@@ -41,9 +41,7 @@ namespace PriteRio.SmallBill
 		/// </summary>
 		public void DoIt(string json)
 		{
-		    var temp = JsonConvert.DeserializeObject<RechargeMoneyInfo>(json);
-
-            ToPrint(temp);
+		    ToPrint(JsonConvert.DeserializeObject<RechargeMoneyInfo>(json));
 		}
         private void ToPrint(RechargeMoneyInfo stockin)
         {

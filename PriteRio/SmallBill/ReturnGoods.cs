@@ -50,9 +50,7 @@ namespace PriteRio.SmallBill
 		/// </summary>
 		public void DoIt(string json)
 		{
-		    var temp = JsonConvert.DeserializeObject<ReturnGoodsInfo>(json);
-
-            ToPrint(temp);
+		    ToPrint(JsonConvert.DeserializeObject<ReturnGoodsInfo>(json));
 		}
         private void ToPrint(ReturnGoodsInfo stockin)
         {
